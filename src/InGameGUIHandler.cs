@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System;
 
 
-public class InGameGUIHandler : MonoBehaviour {
+public class InGameGUIHandler : MenuHandler {
 
 
 	private delegate void DelayedMethod();
@@ -127,6 +127,7 @@ public class InGameGUIHandler : MonoBehaviour {
 			soundSwitch.text="OFF";
 		}
 		
+		startCountdown();
 	}
 	
 	
@@ -162,7 +163,7 @@ public class InGameGUIHandler : MonoBehaviour {
 	public void CountDown()
 	{
 		// checks so it doesnt get to the last object
-		if(countdownCounter<5)
+		if(countdownCounter<4)
 		{
 			GameObject curObj =(GameObject)GameObject.Find("Countdown"+(3-countdownCounter));
 			Debug.Log ("GO = "+curObj);
@@ -338,7 +339,7 @@ public class InGameGUIHandler : MonoBehaviour {
 	}
 	
 	//handles all the clicks
-	public void ClickHandler(string target)
+	public override void ClickHandler(string target)
 	{
 		  
 		switch (target)
