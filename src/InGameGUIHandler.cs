@@ -109,9 +109,9 @@ public class InGameGUIHandler : MenuHandler {
 		}
 		
 		// hide Countdown
-		for (int i = (3); i > -1; i--)
+		for (int i = 3; i > -1; i--)
 		{
-			 GameObject curObj=(GameObject)GameObject.Find("Countdown"+(i));
+			 GameObject curObj=GameObject.Find("Countdown"+i);
 			curObj.transform.localScale=Vector3.zero;
 		}
 		
@@ -165,11 +165,11 @@ public class InGameGUIHandler : MenuHandler {
 		// checks so it doesnt get to the last object
 		if(countdownCounter<4)
 		{
-			GameObject curObj =(GameObject)GameObject.Find("Countdown"+(3-countdownCounter));
+			GameObject curObj =GameObject.Find("Countdown"+(3-countdownCounter));
 			Debug.Log ("GO = "+curObj);
 			iTween.ScaleTo(curObj,iTween.Hash("scale", new Vector3(457,457,1),"time", 0.5f,"easetype", iTween.EaseType.easeOutElastic));
 			StartCoroutine(WaitAndDo(0.5f,new DelayedMethod(countDownOut)));
-			curObj =(GameObject)GameObject.Find("StartLight"+countdownCounter);
+			curObj =GameObject.Find("StartLight"+countdownCounter);
 			curObj.renderer.enabled=true;
 			Behaviour halo = (Behaviour)curObj.GetComponent("Halo"); 
 			halo.enabled = true;
@@ -180,7 +180,7 @@ public class InGameGUIHandler : MenuHandler {
 	//and calls first function 0.5 seconds later
 	public void countDownOut()
 	{
-		GameObject curObj =(GameObject)GameObject.Find("Countdown"+(3-countdownCounter));
+		GameObject curObj =GameObject.Find("Countdown"+(3-countdownCounter));
 		iTween.ScaleTo(curObj,iTween.Hash("scale", new Vector3(0,0,0),"time", 0.5f,"easetype", iTween.EaseType.easeInBack));
 		countdownCounter++;
 		StartCoroutine(WaitAndDo(0.5f,new DelayedMethod(CountDown)));
