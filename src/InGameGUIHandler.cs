@@ -25,7 +25,7 @@ public class InGameGUIHandler : MenuHandler {
 	private PauseAndAnimController enemy2;
 	private PauseAndAnimController enemy3;
 	private int counter;
-	private int lasStanding;
+	private int lastStanding;
 	private bool isRace;
 	private bool isFinish;
 	private float bestTime;
@@ -96,11 +96,11 @@ public class InGameGUIHandler : MenuHandler {
 			NGUITools.SetActive(GameObject.Find("Enemy3_MinimapAvatar"), false);
 			int bt_sec = Math.Abs((Int32)bestTime%60);
 			int bt_min = Math.Abs((Int32)((bestTime / 60) % 60));
-			string BESToStr = bt_min.ToString();
-			string BESTsStr = bt_sec.ToString();
-			if(bt_min<10) {BESToStr="0"+BESToStr;}
-			if(bt_sec<10) {BESTsStr="0"+BESTsStr;}
-			timeText2.text=BESToStr+"'"+BESTsStr+"\"";
+			string bestMinuteString = bt_min.ToString();
+			string bestSecondString = bt_sec.ToString();
+			if(bt_min<10) {bestMinuteString="0"+bestMinuteString;}
+			if(bt_sec<10) {bestSecondString="0"+bestSecondString;}
+			timeText2.text=bestMinuteString+"'"+bestSecondString+"\"";
 			if (bestTime==99900)
 			{
 				timeText2.text="00:00";
@@ -225,10 +225,10 @@ public class InGameGUIHandler : MenuHandler {
 
 			if (counter > 10)
 			{
-				if(lasStanding != GetPlayerStanding(posManager.playerPosHandler,posManager.racers))
+				if(lastStanding != GetPlayerStanding(posManager.playerPosHandler,posManager.racers))
 				{
 					SetPlayerStandingText(GetPlayerStanding(posManager.playerPosHandler,posManager.racers));
-					lasStanding= GetPlayerStanding(posManager.playerPosHandler,posManager.racers);
+					lastStanding= GetPlayerStanding(posManager.playerPosHandler,posManager.racers);
 				}
 				counter=0;
 			}
